@@ -16,7 +16,6 @@ using com.quavanex.PPRNBbase.interfaces.implementation;
 using com.quavanex.PPRNBbase.interfaces;
 using com.quavanex.PPRNBregistry.services.register;
 using com.quavanex.PPRNBregistry.controler.interfaces;
-using com.quavanex.PPRNBregistry.controler.interfaces.type;
 using com.quavanex.PPRNPEWS.utils;
 
 namespace com.quavanex.PPRNPEWS.wscontroler
@@ -28,6 +27,13 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 		private static CATIMonitor _trace;
 		
 		private static CATIMonitor _traceTime;
+		
+		static PPRWServiceEngine()
+		{
+			COMPONENT_NAME = "PPRWServiceEngine";
+			_trace = new CATMonitor(COMPONENT_NAME);
+			_traceTime = new CATMonitor(COMPONENT_NAME + ".time");
+		}
 		
 		public PPRWServiceEngine() : base()
 		{
@@ -572,6 +578,25 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 				}
 				
 				return URL;
+			}
+		}
+		
+		public virtual void  logoutFunction(CATSession _session, string adapterID)
+		{
+			string ws = WSRegisterManager.getRegisterManager(_session).getWebServiceForAdapter(adapterID);
+			SessionToken sessionToken = WSRegisterManager.getRegisterManager(_session).getSessionToken(adapterID);
+			if ((null != sessionToken) && (null != ws))
+			{
+				try
+				{
+					IPPRGenericServices2 proxy = (IPPRGenericServices2)CATServiceManager.getInstance().findService(ws);
+					Status lStatus = proxy.logout(sessionToken);
+				}
+				catch (CATServiceException ex)
+				{
+					ex.printStackTrace();
+				}
+				WSRegisterManager.getRegisterManager(_session).removeSessionToken(adapterID);
 			}
 		}
 		
