@@ -82,37 +82,30 @@ namespace com.quavanex.catjwsinfra
 
 namespace com.quavanex.catjwsinfra.catjwsitype
 {
-	public class StringHolder
+	public class Holder<T>
 	{
-		private string _value;
+		private T _value;
 		
-		public virtual string getValue()
+		public virtual T getValue()
 		{
 			return _value;
 		}
 		
-		public virtual void setValue(string value)
+		public virtual void setValue(T value)
 		{
 			_value = value;
 		}
+	}
+	
+	public class StringHolder : Holder<string>
+	{
 	}
 }
 
 namespace com.quavanex.catjsystem.catjsyreplica
 {
-	public class ReplicaHolder
+	public class ReplicaHolder : com.quavanex.catjwsinfra.catjwsitype.Holder<Replica>
 	{
-		private Replica _value;
-		
-		public virtual Replica getValue()
-		{
-			return _value;
-		}
-		
-		public virtual void setValue(Replica value)
-		{
-			_value = value;
-		}
 	}
 	
 	public class Replica

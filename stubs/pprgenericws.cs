@@ -143,34 +143,12 @@ namespace com.quavanex.pprgenericws
 		}
 	}
 	
-	public class PackageDefinitionArrayHolder
+	public class PackageDefinitionArrayHolder : Holder<PackageDefinition[]>
 	{
-		private PackageDefinition[] _value;
-		
-		public virtual PackageDefinition[] getValue()
-		{
-			return _value;
-		}
-		
-		public virtual void setValue(PackageDefinition[] value)
-		{
-			_value = value;
-		}
 	}
 	
-	public class ClassIdentifierArrayHolder
+	public class ClassIdentifierArrayHolder : Holder<ClassIdentifier[]>
 	{
-		private ClassIdentifier[] _value;
-		
-		public virtual ClassIdentifier[] getValue()
-		{
-			return _value;
-		}
-		
-		public virtual void setValue(ClassIdentifier[] value)
-		{
-			_value = value;
-		}
 	}
 	
 	public class ModeClause
