@@ -590,7 +590,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 				try
 				{
 					IPPRGenericServices2 proxy = (IPPRGenericServices2)CATServiceManager.getInstance().findService(ws);
-					Status lStatus = proxy.logout(sessionToken);
+					proxy.logout(sessionToken);
 				}
 				catch (CATServiceException ex)
 				{
