@@ -295,9 +295,9 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						
 						Status lStatus = proxy.getClassesShortDefinition(sessionToken, new PackageIdentifier[]{PackageIDs}, ClassesDef);
 						ClassIdentifier[] myClassesDef = ClassesDef.getValue();
-						string[] myClassesName = new string[myClassesDef.Length];
+						string[] myClassesName = new string[(null != myClassesDef)?myClassesDef.Length:0];
 						
-						for (int i = 0; i < myClassesDef.Length; i++)
+						for (int i = 0; i < myClassesName.Length; i++)
 						{
 							if (null != myClassesDef[i]) 
 							myClassesName[i] = StringImpl.createString(myClassesDef[i].getName());

@@ -51,6 +51,14 @@ public class PPRWServiceEngineTest
 		return instance;
 	}
 	
+	private class NoClassesServer : PPRGenericServer
+	{
+		public override Status getClassesShortDefinition(SessionToken token, PackageIdentifier[] packages, ClassIdentifierArrayHolder classes)
+		{
+			return new Status("OK");
+		}
+	}
+	
 	private static string[] rows(WSDatasResultSet resultSet)
 	{
 		string[] rows = new string[resultSet.size()];
@@ -75,6 +83,12 @@ public class PPRWServiceEngineTest
 		Assert.Equal(new string[]{"CLS-PART", "Document"}, types.getValues());
 		Assert.Equal(new string[]{"Part", "Document"}, types.getNLSValues());
 		Assert.Equal(new string[]{"Part", "Document"}, _engine.getTypes(_session, "PLM", "Mechanical"));
+		
+		NoClassesServer empty = new NoClassesServer();
+		string service = "Empty-" + Guid.NewGuid();
+		CATServiceManager.getInstance().registerService(service, empty);
+		WSRegisterManager.getRegisterManager(_session).registerAdapter("Empty", service, empty.login("tester"));
+		Assert.Empty(_engine.getTypes(_session, "Empty", "Mechanical"));
 	}
 	
 	[Fact]
