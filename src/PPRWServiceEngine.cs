@@ -191,7 +191,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						IPPRGenericServices2 proxy = (IPPRGenericServices2)CATServiceManager.getInstance().findService(ws);
 						
 						PackageDefinitionArrayHolder packages = new PackageDefinitionArrayHolder();
-						Status lStatus = proxy.getPackagesDefinition(sessionToken, packages);
+						proxy.getPackagesDefinition(sessionToken, packages);
 						PackageDefinition[] myPackagesDef = packages.getValue();
 						if (myPackagesDef!=null) {
 							string[] myPackagesName = new string[myPackagesDef.Length];
@@ -240,7 +240,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						{
 							PackageDefinitionArrayHolder envs = new PackageDefinitionArrayHolder();
 							
-							Status lStatus = myProxy.getPackagesDefinition(sessionToken, envs);
+							myProxy.getPackagesDefinition(sessionToken, envs);
 							
 							PackageDefinition[] myPackagesDef = envs.getValue();
 							
@@ -293,7 +293,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						
 						ClassIdentifierArrayHolder ClassesDef = new ClassIdentifierArrayHolder();
 						
-						Status lStatus = proxy.getClassesShortDefinition(sessionToken, new PackageIdentifier[]{PackageIDs}, ClassesDef);
+						proxy.getClassesShortDefinition(sessionToken, new PackageIdentifier[]{PackageIDs}, ClassesDef);
 						ClassIdentifier[] myClassesDef = ClassesDef.getValue();
 						string[] myClassesName = new string[(null != myClassesDef)?myClassesDef.Length:0];
 						
@@ -347,7 +347,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 							
 							ClassIdentifierArrayHolder ClassesDef = new ClassIdentifierArrayHolder();
 							
-							Status lStatus = proxy.getClassesShortDefinition(sessionToken, new PackageIdentifier[]{PackageIDs}, ClassesDef);
+							proxy.getClassesShortDefinition(sessionToken, new PackageIdentifier[]{PackageIDs}, ClassesDef);
 							ClassIdentifier[] myClassesDef = ClassesDef.getValue();
 							int nbtypes = 0;
 							if (null != myClassesDef) nbtypes = myClassesDef.Length;
@@ -441,7 +441,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						
 						DirEnum wsDirection = new DirEnum();
 						SelectExpression select = new SelectExpression("not defined");
-						Status lStatus = proxy.expandObject(sessionToken, idNode, iRelationName, wsDirection, select, iNumberOfLevels, replicaHolder);
+						proxy.expandObject(sessionToken, idNode, iRelationName, wsDirection, select, iNumberOfLevels, replicaHolder);
 					}
 					catch (CATServiceException ex)
 					{
@@ -482,7 +482,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						
 						ReplicaHolder replica = new ReplicaHolder();
 						
-						Status lStatus = proxy.expandObject(sessionToken, idNode, iRelationName, wsDirection, select, iNumberOfLevels, replica);
+						proxy.expandObject(sessionToken, idNode, iRelationName, wsDirection, select, iNumberOfLevels, replica);
 						
 						resultSet = WSDatasConvertor.convertFrom(replica, null);
 					}
@@ -524,7 +524,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						MimeInfo mimeInfo = new MimeInfo(uid.getType());
 						
 						ReplicaHolder replicaHolder = new ReplicaHolder();
-						Status lStatus = proxy.getDocumentStream1(sessionToken, idNode, new MimeInfoHolder(mimeInfo), replicaHolder);
+						proxy.getDocumentStream1(sessionToken, idNode, new MimeInfoHolder(mimeInfo), replicaHolder);
 						
 						Replica replica = replicaHolder.getValue();
 						
@@ -567,7 +567,7 @@ namespace com.quavanex.PPRNPEWS.wscontroler
 						idNode.setIdentifier(StringImpl.getBytes(uid.ToString()));
 						
 						StringHolder urlHolder = new StringHolder();
-						Status lStatus = proxy.getDocumentURL(sessionToken, idNode, urlHolder);
+						proxy.getDocumentURL(sessionToken, idNode, urlHolder);
 						
 						URL = urlHolder.getValue();
 					}
