@@ -49,15 +49,15 @@ public class Program
 		ReplicaHolder holder = new ReplicaHolder();
 		engine.getAttributesDefinition(session, "PLM", "PKG-1", "Part", null, holder);
 		print("getAttributesDefinition", WSDatasConvertor.convertFrom(holder, null));
-		PortalUID engineUID = new PortalUID("PLM", "Part", "P1");
-		engine.getObjectProperties(session, engineUID, "Summary", holder = new ReplicaHolder());
+		PortalUID partUID = new PortalUID("PLM", "Part", "P1");
+		engine.getObjectProperties(session, partUID, "Summary", holder = new ReplicaHolder());
 		print("getObjectProperties", WSDatasConvertor.convertFrom(holder, null));
-		print("getObjectProperties (result set)", engine.getObjectProperties(session, engineUID, "Summary"));
-		engine.getObjectsProperties(session, new PortalUID[]{engineUID, new PortalUID("PLM", "Part", "P3")}, "Summary", holder = new ReplicaHolder());
+		print("getObjectProperties (result set)", engine.getObjectProperties(session, partUID, "Summary"));
+		engine.getObjectsProperties(session, new PortalUID[]{partUID, new PortalUID("PLM", "Part", "P3")}, "Summary", holder = new ReplicaHolder());
 		print("getObjectsProperties", WSDatasConvertor.convertFrom(holder, null));
-		engine.expandObject(session, engineUID, "Composition", null, 0, 2, holder = new ReplicaHolder());
+		engine.expandObject(session, partUID, "Composition", null, 0, 2, holder = new ReplicaHolder());
 		print("expandObject", WSDatasConvertor.convertFrom(holder, null));
-		print("expandObject (result set)", engine.expandObject(session, engineUID, "Composition", null, 0, 1));
+		print("expandObject (result set)", engine.expandObject(session, partUID, "Composition", null, 0, 1));
 		
 		PortalUID drawingUID = new PortalUID("PLM", "Document", "D1");
 		Console.WriteLine("getDocumentStream: " + StringImpl.createString(engine.getDocumentStream(session, drawingUID)));

@@ -18,7 +18,7 @@ public class PPRWServiceEngineTest
 	private CATSession _session = new CATSession();
 	private SessionToken _token;
 	private PPRWServiceEngine _engine = new PPRWServiceEngine();
-	private PortalUID _engineUID = new PortalUID("PLM", "Part", "P1");
+	private PortalUID _partUID = new PortalUID("PLM", "Part", "P1");
 	private PortalUID _drawingUID = new PortalUID("PLM", "Document", "D1");
 	
 	public PPRWServiceEngineTest()
@@ -103,9 +103,9 @@ public class PPRWServiceEngineTest
 	public void ObjectPropertiesByMask()
 	{
 		ReplicaHolder holder = new ReplicaHolder();
-		_engine.getObjectProperties(_session, _engineUID, "Summary", holder);
+		_engine.getObjectProperties(_session, _partUID, "Summary", holder);
 		Assert.Equal(new string[]{"Part:Engine:"}, rows(WSDatasConvertor.convertFrom(holder, null)));
-		Assert.Equal(new string[]{"Part:Engine:"}, rows(_engine.getObjectProperties(_session, _engineUID, "Summary")));
+		Assert.Equal(new string[]{"Part:Engine:"}, rows(_engine.getObjectProperties(_session, _partUID, "Summary")));
 		Assert.Empty(rows(_engine.getObjectProperties(_session, new PortalUID("PLM", "Document", "P1"), "Summary")));
 	}
 	
@@ -113,7 +113,7 @@ public class PPRWServiceEngineTest
 	public void ObjectsPropertiesSkipOtherAdapters()
 	{
 		ReplicaHolder holder = new ReplicaHolder();
-		_engine.getObjectsProperties(_session, new PortalUID[]{_engineUID, new PortalUID("ERP", "Part", "X"), _drawingUID}, "Summary", holder);
+		_engine.getObjectsProperties(_session, new PortalUID[]{_partUID, new PortalUID("ERP", "Part", "X"), _drawingUID}, "Summary", holder);
 		Assert.Equal(new string[]{"Part:Engine:", "Document:Drawing:"}, rows(WSDatasConvertor.convertFrom(holder, null)));
 	}
 	
@@ -122,9 +122,9 @@ public class PPRWServiceEngineTest
 	{
 		string[] expected = new string[]{"Part:Piston:5", "Document:Drawing:5"};
 		ReplicaHolder holder = new ReplicaHolder();
-		_engine.expandObject(_session, _engineUID, "Composition", null, 0, 2, holder);
+		_engine.expandObject(_session, _partUID, "Composition", null, 0, 2, holder);
 		Assert.Equal(expected, rows(WSDatasConvertor.convertFrom(holder, null)));
-		Assert.Equal(expected, rows(_engine.expandObject(_session, _engineUID, "Composition", null, 0, 2)));
+		Assert.Equal(expected, rows(_engine.expandObject(_session, _partUID, "Composition", null, 0, 2)));
 	}
 	
 	[Fact]
@@ -156,7 +156,7 @@ public class PPRWServiceEngineTest
 	public void FailedStatusBecomesCtrlError()
 	{
 		PortalUID unknown = new PortalUID("PLM", "Part", "X");
-		Assert.Throws<CATPPRCtrlError>(() => _engine.getObjectProperties(_session, _engineUID, "NoMask", new ReplicaHolder()));
+		Assert.Throws<CATPPRCtrlError>(() => _engine.getObjectProperties(_session, _partUID, "NoMask", new ReplicaHolder()));
 		Assert.Throws<CATPPRCtrlError>(() => _engine.getObjectProperties(_session, unknown, "Summary"));
 		Assert.Throws<CATPPRCtrlError>(() => _engine.getObjectsProperties(_session, new PortalUID[]{unknown}, "Summary", new ReplicaHolder()));
 		Assert.Throws<CATPPRCtrlError>(() => _engine.getAttributesDefinition(_session, "PLM", "PKG-1", "NoClass", null, new ReplicaHolder()));
@@ -168,10 +168,10 @@ public class PPRWServiceEngineTest
 		_server.logout(_token);
 		Assert.Throws<CATPPRCtrlError>(() => _engine.getEnvironmentList(_session, "PLM"));
 		Assert.Throws<CATPPRCtrlError>(() => _engine.getTypeList(_session, "PLM", "PKG-1"));
-		Assert.Throws<CATPPRCtrlError>(() => _engine.getObjectProperties(_session, _engineUID, "Summary", new ReplicaHolder()));
+		Assert.Throws<CATPPRCtrlError>(() => _engine.getObjectProperties(_session, _partUID, "Summary", new ReplicaHolder()));
 		Assert.Empty(_engine.getDomain(_session, "PLM"));
 		Assert.Null(_engine.getTypes(_session, "PLM", "Mechanical"));
-		Assert.Null(_engine.getObjectProperties(_session, _engineUID, "Summary"));
+		Assert.Null(_engine.getObjectProperties(_session, _partUID, "Summary"));
 	}
 	
 	[Fact]
